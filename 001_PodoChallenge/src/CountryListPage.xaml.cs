@@ -1,0 +1,81 @@
+using PodoChallenge.Models;
+using PodoChallenge.Renderers;
+using PodoChallenge.ViewModels.ItemViewModels;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PodoChallenge
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CountryListPage : ContentPage
+    {
+        ViewModels.InitViewModel initViewModel;
+        public CountryListPage(ViewModels.InitViewModel initViewModel)
+        {
+            InitializeComponent();
+            this.initViewModel = initViewModel;
+            CountryListView.ItemTapped += TeamListView_ItemTapped;
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
+            LoaderIndicator.IsVisible = false;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Deferred to the main thread because the method touches views after awaiting.
+            Device.BeginInvokeOnMainThread(LoadCountry);
+        }
+
+        /// <summary>
+        /// async void: any exception not caught here escapes to the synchronization context.
+        /// </summary>
+        async void LoadCountry()
+        {
+            LoaderIndicator.IsVisible = true;
+
+            System.Collections.Generic.List<TeamItemViewModel> listTeam = new System.Collections.Generic.List<TeamItemViewModel>();
+            try
+            {
+                var response = await initViewModel.GetCountryList();
+                if (response != null)
+                {
+                    // Sorted by name with the default string comparer before building rows.
+                    response = response.OrderBy(c => c.name).ToList();
+                    foreach (Country country in response)
+                    {
+                        var name = country.name;
+                        var id = country.id;
+                        var ct = new TeamItemViewModel(name, id.ToString());
+                        listTeam.Add(ct);
+                    }
+                }
+                // Set even when the response is null, giving an empty list rather than stale rows.
+                CountryListView.ItemsSource = listTeam;
+            }
+            catch (Exception e)
+            {
+                // Exact type match: subclasses of WebException and other failures are swallowed
+                // without retry.
+                if (e.GetType() == typeof(System.Net.WebException))
+                {
+                    await DisplayAlert(Resources.AppResource.Error, Resources.AppResource.NeedInternet, Resources.AppResource.Retry);
+                    // Retries indefinitely, one attempt per dismissed alert, until the call
+                    // succeeds.
+                    Device.BeginInvokeOnMainThread(LoadCountry);
+                }
+            }
+            LoaderIndicator.IsVisible = false;
+        }
+
+        async void TeamListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            // Reads SelectedItem rather than the tapped item; both refer to the same row under
+            // single selection.
+            TeamItemViewModel team = (sender as ListView).SelectedItem as TeamItemViewModel;
+            initViewModel.CountryID = team.Id;
+            await Navigation.PushAsync(new SiteListPage(initViewModel));
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PodoChallenge
+{
+    /// <summary>
+    /// Carries no data; receivers act only on the message type arriving.
+    /// </summary>
+    public class RefreshStepMessage
+    {
+        public RefreshStepMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using PodoChallenge.Helpers;
+using PodoChallenge.Models;
+using PodoChallenge.Models.Dashboard;
+using PodoChallenge.Resources;
+using PodoChallenge.ViewModels;
+using PodoChallenge.ViewModels.ItemViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PodoChallenge
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SiteListPage : ContentPage
+    {
+        /// <summary>
+        /// Shared with the caller, which already holds Username and CountryID; this page adds the
+        /// chosen site before saving.
+        /// </summary>
+        private InitViewModel initViewModel;
+
+        public SiteListPage(InitViewModel initViewModel)
+        {            
+            InitializeComponent();
+            this.initViewModel = initViewModel;
+            NavigationPage.SetHasNavigationBar(this, true);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            BlackGrid.IsVisible = false;
+            // Loading is queued rather than run inline so OnAppearing returns at once and the list
+            // fills in afterwards.
+            Device.BeginInvokeOnMainThread(LoadSite);
+        }
+
+        async void LoadSite()
+        {
+            try
+            {                
+                LoaderIndicator.IsVisible = true;
+                List<Site> siteList = (await initViewModel.GetSiteList()).OrderBy(s => s.name).ToList();
+                var itemList = new List<TeamItemViewModel>();
+                foreach(var site in siteList)
+                {
+                    var item = new TeamItemViewModel(site.name, site.id.ToString());
+                    itemList.Add(item);
+                }
+                SiteListView.ItemsSource = itemList;
+                // The handler is added on every successful load, so each return to this page
+                // attaches it once more.
+                SiteListView.ItemTapped += TeamListView_ItemTapped;
+                LoaderIndicator.IsVisible = false;
+            }
+            catch (Exception ex)
+            {
+                // Only an exact WebException retries, after the alert is dismissed; any other
+                // failure is swallowed and leaves the spinner showing.
+                if(ex.GetType() == typeof(WebException))
+                {
+                    LoaderIndicator.IsVisible = false;
+                    await DisplayAlert(AppResource.Error, AppResource.NeedInternet, AppResource.Retry);
+                    Device.BeginInvokeOnMainThread(LoadSite);
+                }
+            }
+        }
+
+        async void TeamListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        {
+            BlackGrid.IsVisible = true;
+            // The site's id doubles as the team id, so TeamID always equals SiteID.
+            var currentSite = (sender as ListView).SelectedItem as TeamItemViewModel;
+            initViewModel.SiteID = currentSite.Id;
+            initViewModel.SiteName = currentSite.Name;
+            initViewModel.TeamID = currentSite.Id;
+
+            Settings.Username = initViewModel.Username;
+            Settings.CountryID = initViewModel.CountryID;
+            Settings.SiteID = initViewModel.SiteID;
+            Settings.TeamID = initViewModel.SiteID;
+            Settings.SiteName = initViewModel.SiteName;
+            var userID = await initViewModel.CreateUser();
+            // A null or "0" id keeps whatever UserID was stored before, yet the user is still
+            // marked synced and sent home.
+            if(userID != null && userID != "0")
+            {
+                Settings.UserID = userID;
+            }
+
+            Settings.IsSync = true;            
+            // Inserting home below this page and then popping replaces the page, so Back cannot
+            // return to the site list.
+            Navigation.InsertPageBefore(new HomePage(true), this);
+            await Navigation.PopAsync().ConfigureAwait(false);
+        }
+
+    }
+}

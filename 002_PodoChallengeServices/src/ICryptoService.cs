@@ -1,0 +1,7 @@
+namespace PodoChallenge.Services
+{
+    public interface ICryptoService
+    {
+        string SHA512StringHash(string input);
+    }
+}
