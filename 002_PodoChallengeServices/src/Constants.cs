@@ -2,11 +2,12 @@ namespace PodoChallenge.Services
 {
     public static class Constants
     {
-        public static string API_URL = "https://api.challenge.example/api/";
+        public static string SERVER_URL = System.Environment.GetEnvironmentVariable("PODO_SERVER_URL") ?? "https://api.challenge.example/";
+        public static string API_URL = SERVER_URL + "api/";
 
-        public static string GET_KEY = "https://api.challenge.example/Key/";
-        public static string GET_EVENT_AVERAGE = "https://api.challenge.example/Event/{0}";
-        public static string CHECK_CREATION = "https://api.challenge.example/CheckCreation/";
+        public static string GET_KEY = SERVER_URL + "Key/";
+        public static string GET_EVENT_AVERAGE = SERVER_URL + "Event/{0}";
+        public static string CHECK_CREATION = SERVER_URL + "CheckCreation/";
 
         public static string GET_COUNTRIES = API_URL + "Countries";
         public static string GET_SITES = API_URL + "Sites";

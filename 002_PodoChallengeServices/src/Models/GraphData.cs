@@ -1,0 +1,11 @@
+using System;
+
+namespace PodoChallenge.Models
+{
+    public class GraphData
+    {
+        public string Step { get; set; }
+        public DateTime Date { get; set; }
+        public string Day { get; set; }
+    }
+}
