@@ -60,7 +60,7 @@ namespace PodoChallenge
                 // without retry.
                 if (e.GetType() == typeof(System.Net.WebException))
                 {
-                    await DisplayAlert(Resources.AppResource.Error, Resources.AppResource.NeedInternet, Resources.AppResource.Retry);
+                    await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry);
                     // Retries indefinitely, one attempt per dismissed alert, until the call
                     // succeeds.
                     Device.BeginInvokeOnMainThread(LoadCountry);

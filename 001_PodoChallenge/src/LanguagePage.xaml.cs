@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PodoChallenge.Resources;
-using PodoChallenge.Models.Api.Enums;
-using PodoChallenge.Models.Api.JsonModels;
 using PodoChallenge.ViewModels.ItemViewModels;
 using System.Collections.Generic;
 using PodoChallenge.Models;

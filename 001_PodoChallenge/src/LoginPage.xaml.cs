@@ -109,7 +109,7 @@ namespace PodoChallenge
                     // disabled and showing the connecting text.
                     switch (res.LoginResponse)
 					{
-						case LoginResponse.Succeed:                        
+						case LoginResponse.OK:                        
                             Helpers.Settings.UserID = res.Participant.id.ToString();
                             Helpers.Settings.Username = res.Participant.pseudo;
                             Helpers.Settings.IsSync = true;
@@ -122,13 +122,13 @@ namespace PodoChallenge
                             await Navigation.PopAsync().ConfigureAwait(false);
                             break;
 
-						case LoginResponse.Failed:
+						case LoginResponse.MAIL_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.MailNotExist, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;
                             break;
 
-						case LoginResponse.BadCred:
+						case LoginResponse.PASSWORD_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.PasswordIncorrect, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;
@@ -200,7 +200,7 @@ namespace PodoChallenge
 
 					switch (res.LoginResponse)
 					{
-						case LoginResponse.Succeed:
+						case LoginResponse.OK:
                             Helpers.Settings.UserID = res.Participant.id.ToString();
                             Helpers.Settings.Username = res.Participant.pseudo;
                             Helpers.Settings.IsSync = true;
@@ -211,13 +211,13 @@ namespace PodoChallenge
                             await Navigation.PopAsync().ConfigureAwait(false);
                             break;
 
-						case LoginResponse.Failed:
+						case LoginResponse.MAIL_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.MailNotExist, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;
                             break;
 
-						case LoginResponse.BadCred:
+						case LoginResponse.PASSWORD_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.PasswordIncorrect, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;

@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using PodoChallenge.Helpers;
 using PodoChallenge.Models;
 using PodoChallenge.Renderers;
@@ -197,19 +196,19 @@ namespace PodoChallenge
                     var rep = await initViewModel.LoginUser();
                     switch (rep.LoginResponse)
                     {
-                        case LoginResponse.Success:
+                        case LoginResponse.OK:
                             Settings.UserID = rep.Participant.id.ToString();
                             Settings.Username = rep.Participant.pseudo;
                             Settings.IsSync = true;
                             Navigation.InsertPageBefore(new HomePage(true), this);
                             await Navigation.PopAsync().ConfigureAwait(false);
                             break;
-                        case LoginResponse.Unavailable:
+                        case LoginResponse.MAIL_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.MailNotExist, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;
                             break;
-                        case LoginResponse.Incorrect_Password:
+                        case LoginResponse.PASSWORD_ERR:
                             await DisplayAlert(AppResource.Error, AppResource.PasswordIncorrect, "Ok");
                             NextButton.IsEnabled = true;
                             NextButton.Text = AppResource.ConnectButton;

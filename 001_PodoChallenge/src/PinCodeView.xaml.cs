@@ -24,7 +24,7 @@ namespace PodoChallenge
 
         async void Handle_Error(object sender, EventArgs e)
         {
-            await DisplayAlert(Resources.AppResource.Error, "Wrong PIN Code", "Ok");
+            await DisplayAlert(PodoChallenge.Resources.AppResource.Error, "Wrong PIN Code", "Ok");
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using PodoChallenge.Helpers;
 using PodoChallenge.Models;
-using PodoChallenge.Models.Dashboard;
 using PodoChallenge.Resources;
 using PodoChallenge.ViewModels;
 using PodoChallenge.ViewModels.ItemViewModels;

@@ -59,7 +59,7 @@ namespace PodoChallenge
 
             // Putting the home page beneath this page and then popping leaves the home page in
             // place of this one, so going back does not return to team selection.
-            Navigation.InsertPageBefore(new HomePage(isNew: true), this);
+            Navigation.InsertPageBefore(new HomePage(isFirstInstall: true), this);
             await Navigation.PopAsync().ConfigureAwait(false);
         }
     }

@@ -31,11 +31,11 @@ namespace PodoChallenge
 
             RankingType = RankingType.AVERAGE;
 
-            Title = Resources.AppResource.AverageRanking;
+            Title = PodoChallenge.Resources.AppResource.AverageRanking;
             // The source is set again in Refresh, so a list the view model replaces after loading
             // still shows.
             TeamRankingListView.ItemsSource = rankingViewModel.ListAvgRanking;
-            Title = Resources.AppResource.AverageRanking;
+            Title = PodoChallenge.Resources.AppResource.AverageRanking;
             // Clearing the selection right away lets the same team be tapped again and keeps rows
             // from staying highlighted.
             TeamRankingListView.ItemSelected += (sender, e) => TeamRankingListView.SelectedItem = null; ;
@@ -70,7 +70,7 @@ namespace PodoChallenge
                 // leaves the spinner as it was.
                 if (e.GetType() == typeof(System.Net.WebException))
                 {
-                    bool answerRetry = await DisplayAlert(Resources.AppResource.Error, Resources.AppResource.NeedInternet, Resources.AppResource.Retry, Resources.AppResource.Cancel);
+                    bool answerRetry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.Cancel);
                     if (answerRetry)
                         Device.BeginInvokeOnMainThread(GetTeamRankingList);
                     else

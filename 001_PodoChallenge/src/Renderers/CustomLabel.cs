@@ -1,0 +1,21 @@
+using Xamarin.Forms;
+
+namespace PodoChallenge.Renderers
+{
+    public class CustomLabel : Label
+    {
+    }
+
+    public class GreenButton : Button
+    {
+    }
+
+    public class ShadowGrid : Frame
+    {
+    }
+
+    public enum RankingType
+    {
+        AVERAGE
+    }
+}
