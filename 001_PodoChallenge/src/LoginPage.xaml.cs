@@ -28,7 +28,7 @@ namespace PodoChallenge
         public static string AuthorizeUrl = "https://accounts.google.com/o/oauth2/auth";
         public static string AccessTokenUrl = "https://www.googleapis.com/oauth2/v4/token";
         public static string ScopeFit = "https://www.googleapis.com/auth/fitness.activity.read";
-        public static string RedirectUrl = "com.googleusercontent.apps.YOUR_CLIENT_ID:/oauth2redirect";
+        public static string RedirectUrl = "com.googleusercontent.apps.your-client-id:/oauth2redirect";
 
         public LoginPage(InitViewModel initViewModel)
         {

@@ -24,7 +24,7 @@ namespace PodoChallenge
 
         public static string ScopeFit = "https://www.googleapis.com/auth/fitness.activity.read";
 
-        public static string RedirectUrl = "com.googleusercontent.apps.YOUR_GOOGLE_CLIENT_ID:/oauth2redirect";
+        public static string RedirectUrl = "com.googleusercontent.apps.your-google-client-id:/oauth2redirect";
 
         InitViewModel initViewModel;
 

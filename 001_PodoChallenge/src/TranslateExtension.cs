@@ -1,6 +1,7 @@
 using System;
 using System.Resources;
 using System.Reflection;
+using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PodoChallenge.Resources;
 
@@ -10,6 +11,7 @@ namespace PodoChallenge
     /// XAML markup extension that resolves Text as a key in the app's resource file, using the
     /// culture set on AppResource.
     /// </summary>
+    [ContentProperty("Text")]
     public class TranslateExtension : IMarkupExtension
     {
         private const string ResourceId = "PodoChallenge.Resources.AppResource";
