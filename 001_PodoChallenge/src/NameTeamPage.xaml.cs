@@ -200,6 +200,8 @@ namespace PodoChallenge
                             Settings.UserID = rep.Participant.id.ToString();
                             Settings.Username = rep.Participant.pseudo;
                             Settings.IsSync = true;
+                            Settings.SiteID = rep.Participant.teamID.ToString();
+                            Settings.SiteName = rep.Participant.siteName;
                             Navigation.InsertPageBefore(new HomePage(true), this);
                             await Navigation.PopAsync().ConfigureAwait(false);
                             break;

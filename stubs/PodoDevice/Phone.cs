@@ -48,6 +48,10 @@ public class Phone : IDisposable
 
     internal void Post(Action action)
     {
+        if (queue.IsAddingCompleted)
+        {
+            return;
+        }
         Interlocked.Increment(ref pending);
         queue.Add(action);
     }
@@ -103,6 +107,7 @@ public class Phone : IDisposable
         PhoneProperties.Folder = options.DataFolder;
         Device.PlatformServices = new PhonePlatform(this, options.Platform);
         Device.Info = new PhoneDeviceInfo();
+        Ticker.SetDefault(new PhoneTicker(this));
         Device.SetIdiom(TargetIdiom.Phone);
         DependencyService.Register<ISystemResourcesProvider, PhoneResources>();
         DependencyService.Register<IDeserializer, PhoneProperties>();

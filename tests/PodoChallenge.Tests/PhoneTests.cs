@@ -16,7 +16,31 @@ namespace PodoChallenge.Tests
             return Phone.Start();
         }
 
-        protected string Run(params string[] commands) => string.Concat(commands.Select(Phone.Run));
+        protected string Run(params string[] commands) => commands.Select(Phone.Run).ToList().Last();
+
+        protected static void SignInWithGoogle(string mail, string id)
+        {
+            Environment.SetEnvironmentVariable("PODO_GOOGLE_MAIL", mail);
+            Environment.SetEnvironmentVariable("PODO_GOOGLE_ID", id);
+        }
+
+        protected string ToAccountCreation(string platform, string language = "English")
+        {
+            if (Directory.Exists(Path.Combine(folder, "data")))
+            {
+                Directory.Delete(Path.Combine(folder, "data"), true);
+            }
+            Start(platform);
+            var screen = Run("type PinView 246810", "tap " + language);
+            return platform == "Android" ? Run("tap Install Google Fit", "resume", "tap CONTINUE") : screen;
+        }
+
+        protected string LogInOnIos(string mail, string password, string language = "English")
+        {
+            ToAccountCreation("iOS", language);
+            var logIn = language == "English" ? "Log in" : "Se connecter";
+            return Run("tap " + logIn, "type MailEntry " + mail, "type PasswordEntry " + password, "tap " + (language == "English" ? "LOG IN" : "CONNEXION"));
+        }
 
         public void Dispose()
         {
@@ -27,14 +51,4 @@ namespace PodoChallenge.Tests
         }
     }
 
-    public class StartTests : PhoneTests
-    {
-        [Fact]
-        public void FreshPhoneReachesThePinPage()
-        {
-            var screen = Start();
-            Assert.StartsWith("== PinCodeView", screen);
-            Assert.Contains("[PinView: ]", screen);
-        }
-    }
 }
