@@ -34,6 +34,11 @@ public class Phone : IDisposable
     Application app;
     Page shownPage;
 
+    static Phone()
+    {
+        DiagnosticListener.AllListeners.Subscribe(new NetworkWatch());
+    }
+
     public Phone(PhoneOptions options)
     {
         this.options = options;
@@ -89,7 +94,7 @@ public class Phone : IDisposable
     void WaitQuiet()
     {
         var limit = clock.Elapsed + TimeSpan.FromSeconds(60);
-        while (clock.Elapsed < limit && (Volatile.Read(ref pending) > 0 || clock.Elapsed - lastActivity < options.Quiet))
+        while (clock.Elapsed < limit && (Volatile.Read(ref pending) > 0 || NetworkWatch.Requests > 0 || clock.Elapsed - lastActivity < options.Quiet))
         {
             Thread.Sleep(20);
         }
@@ -160,6 +165,17 @@ public class Phone : IDisposable
             case "show": break;
             default: Console.WriteLine("phone: unknown command: " + command); break;
         }
+        return Settle();
+    }
+
+    // Runs a caller's code on the main thread with the top page, as code of the app would, then settles.
+    public string Do(Action<Page> action)
+    {
+        Invoke(() =>
+        {
+            action(TopPage());
+            return true;
+        });
         return Settle();
     }
 
@@ -234,6 +250,43 @@ public class Phone : IDisposable
     {
         MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
         queue.CompleteAdding();
+        mainThread.Join(TimeSpan.FromSeconds(10));
+    }
+
+    // Counts the app's HTTP requests in flight: the phone is not quiet while one is open.
+    class NetworkWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        static int requests;
+
+        public static int Requests => Volatile.Read(ref requests);
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+            {
+                listener.Subscribe(this);
+            }
+        }
+
+        public void OnNext(KeyValuePair<string, object> value)
+        {
+            if (value.Key == "System.Net.Http.Request")
+            {
+                Interlocked.Increment(ref requests);
+            }
+            else if (value.Key == "System.Net.Http.Response")
+            {
+                Interlocked.Decrement(ref requests);
+            }
+        }
+
+        public void OnCompleted()
+        {
+        }
+
+        public void OnError(Exception error)
+        {
+        }
     }
 
     class PhoneContext : SynchronizationContext

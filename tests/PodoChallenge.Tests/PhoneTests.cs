@@ -1,4 +1,6 @@
+using System.Runtime.Serialization;
 using PodoDevice;
+using PodoServer;
 
 namespace PodoChallenge.Tests
 {
@@ -8,13 +10,38 @@ namespace PodoChallenge.Tests
         readonly string folder = Directory.CreateTempSubdirectory("podo-phone").FullName;
         protected Phone Phone;
 
+        protected string StepsFile => Path.Combine(folder, "steps.txt");
+
         protected string Start(string platform = "Android", string steps = "0 4200\n1 9100\n2 6500")
         {
             Phone?.Dispose();
-            File.WriteAllText(Path.Combine(folder, "steps.txt"), steps);
-            Phone = new Phone(new PhoneOptions { Platform = platform, DataFolder = Path.Combine(folder, "data"), StepsFile = Path.Combine(folder, "steps.txt") });
+            File.WriteAllText(StepsFile, steps);
+            Phone = new Phone(new PhoneOptions { Platform = platform, DataFolder = Path.Combine(folder, "data"), StepsFile = StepsFile });
             return Phone.Start();
         }
+
+        // Changes what the app stored on the phone, as if time had passed since it last ran.
+        protected void SetStored(string key, object value)
+        {
+            Phone.Dispose();
+            var file = Path.Combine(folder, "data", "properties.xml");
+            var serializer = new DataContractSerializer(typeof(Dictionary<string, object>));
+            Dictionary<string, object> properties;
+            using (var stream = File.OpenRead(file))
+            {
+                properties = (Dictionary<string, object>)serializer.ReadObject(stream);
+            }
+            properties[key] = value;
+            using (var stream = File.Create(file))
+            {
+                serializer.WriteObject(stream, properties);
+            }
+        }
+
+        protected static ParticipantRow Participant(string mail) => ChallengeServer.Data.participants.Single(p => p.mail == mail);
+
+        protected static int StepsOn(string mail, int daysAgo) =>
+            ChallengeServer.Data.steps.SingleOrDefault(s => s.participantID == Participant(mail).id && s.date == DateTime.Today.AddDays(-daysAgo))?.numberStepInDay ?? -1;
 
         protected string Run(params string[] commands) => commands.Select(Phone.Run).ToList().Last();
 
@@ -42,8 +69,22 @@ namespace PodoChallenge.Tests
             return Run("tap " + logIn, "type MailEntry " + mail, "type PasswordEntry " + password, "tap " + (language == "English" ? "LOG IN" : "CONNEXION"));
         }
 
+        protected string SignUpOnIos(string name, string mail)
+        {
+            ToAccountCreation("iOS");
+            return Run("type NameEntry " + name, "type MailEntry " + mail, "type PasswordEntry pass1234", "type ConfirmPasswordEntry pass1234", "tap NEXT", "tap France", "tap Lyon");
+        }
+
+        protected string LogInOnAndroid(string mail, string googleId)
+        {
+            ToAccountCreation("Android");
+            SignInWithGoogle(mail, googleId);
+            return Run("tap Log in", "tap Connect with Google");
+        }
+
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("PODO_MANUFACTURER", null);
             Phone?.Dispose();
             Environment.SetEnvironmentVariable("PODO_GOOGLE_MAIL", null);
             Environment.SetEnvironmentVariable("PODO_GOOGLE_ID", null);
