@@ -18,7 +18,6 @@ public class PhoneOptions
     public string Platform { get; set; } = Device.Android;
     public string DataFolder { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".podo-phone");
     public string StepsFile { get; set; }
-    public TimeSpan Quiet { get; set; } = TimeSpan.FromSeconds(1);
 }
 
 public class Phone : IDisposable
@@ -26,6 +25,7 @@ public class Phone : IDisposable
     readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
     readonly Stopwatch clock = Stopwatch.StartNew();
     readonly StringWriter printed = new StringWriter();
+    readonly TextWriter output;
     readonly List<AlertArguments> alerts = new List<AlertArguments>();
     readonly PhoneOptions options;
     readonly Thread mainThread;
@@ -42,12 +42,10 @@ public class Phone : IDisposable
     public Phone(PhoneOptions options)
     {
         this.options = options;
-        Output = TextWriter.Synchronized(printed);
+        output = TextWriter.Synchronized(printed);
         mainThread = new Thread(Loop) { IsBackground = true, Name = "phone main thread" };
         mainThread.Start();
     }
-
-    TextWriter Output;
 
     internal bool IsMainThread => Thread.CurrentThread == mainThread;
 
@@ -94,7 +92,7 @@ public class Phone : IDisposable
     void WaitQuiet()
     {
         var limit = clock.Elapsed + TimeSpan.FromSeconds(60);
-        while (clock.Elapsed < limit && (Volatile.Read(ref pending) > 0 || NetworkWatch.Requests > 0 || clock.Elapsed - lastActivity < options.Quiet))
+        while (clock.Elapsed < limit && (Volatile.Read(ref pending) > 0 || NetworkWatch.Requests > 0 || clock.Elapsed - lastActivity < TimeSpan.FromSeconds(1)))
         {
             Thread.Sleep(20);
         }
@@ -103,7 +101,7 @@ public class Phone : IDisposable
     // Starts the app as a fresh launch in this process: services, messages and culture start clean.
     public string Start()
     {
-        Console.SetOut(Output);
+        Console.SetOut(output);
         SimpleIoc.Default.Reset();
         Messenger.Reset();
         Plugin.LocalNotifications.CrossLocalNotifications.Current = new Plugin.LocalNotifications.LocalNotifications();
@@ -133,7 +131,7 @@ public class Phone : IDisposable
     {
         WaitQuiet();
         var screen = Invoke(() => alerts.Count > 0 ? Screen.Alert(alerts[0]) : Screen.Print(TopPage()));
-        lock (Output)
+        lock (output)
         {
             var text = printed + screen;
             printed.GetStringBuilder().Clear();
@@ -299,17 +297,5 @@ public class Phone : IDisposable
         }
 
         public override void Post(SendOrPostCallback d, object state) => phone.Post(() => d(state));
-
-        public override void Send(SendOrPostCallback d, object state)
-        {
-            if (phone.IsMainThread)
-            {
-                d(state);
-            }
-            else
-            {
-                phone.Invoke(() => { d(state); return true; });
-            }
-        }
     }
 }
