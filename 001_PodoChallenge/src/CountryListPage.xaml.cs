@@ -54,17 +54,12 @@ namespace PodoChallenge
                 // Set even when the response is null, giving an empty list rather than stale rows.
                 CountryListView.ItemsSource = listTeam;
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // Exact type match: subclasses of WebException and other failures are swallowed
-                // without retry.
-                if (e.GetType() == typeof(System.Net.WebException))
-                {
-                    await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry);
-                    // Retries indefinitely, one attempt per dismissed alert, until the call
-                    // succeeds.
-                    Device.BeginInvokeOnMainThread(LoadCountry);
-                }
+                await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry);
+                // Retries indefinitely, one attempt per dismissed alert, until the call
+                // succeeds.
+                Device.BeginInvokeOnMainThread(LoadCountry);
             }
             LoaderIndicator.IsVisible = false;
         }

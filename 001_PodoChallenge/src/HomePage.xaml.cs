@@ -22,6 +22,10 @@ namespace PodoChallenge
         private bool isFirstInstall;
         private HomeViewModel homeViewModel;
         /// <summary>
+        /// The step read started by the constructor. OnAppearing awaits it before anything is sent.
+        /// </summary>
+        private Task firstStepCount;
+        /// <summary>
         /// First ID of the daily-tip notifications. Tips use NotificationID through NotificationID
         /// + 14, so this range must not overlap the event IDs.
         /// </summary>
@@ -187,9 +191,9 @@ namespace PodoChallenge
             Messenger.Default.Register<RefreshStepTokenMessage>(this, RefreshStepFromToken);
 
             UserLoaderIndicator.IsVisible = true;
-            // Blocks the constructor until steps are read, so CountStepLabel already shows today's
-            // count when the page first appears.
-            Task.Run(async () => await GetStepCount()).Wait();
+            // Reads the steps on the UI thread without blocking it. OnAppearing waits for the read,
+            // so today's count and the stored IDs are in place before the first send.
+            firstStepCount = GetStepCount();
 
             // Tips are rescheduled on every construction of the page. SetScheduledNotifications
             // cancels earlier ones first.
@@ -285,6 +289,8 @@ namespace PodoChallenge
             // Skipped entirely when the view model reports it is synced.
             if (!homeViewModel.IsSync)
             {
+                await firstStepCount;
+
                 // A last sync on an earlier day means the app is opened for the first time today,
                 // so yesterday's summary is shown. A fresh install has no yesterday to show.
                 if (Helpers.Settings.SyncDate.Date != DateTime.Today.Date && !isFirstInstall)
@@ -482,65 +488,61 @@ namespace PodoChallenge
                 await Task.Delay(800);
                 await homeViewModel.GetTeam();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // An exact type match. Subclasses of WebException and any other exceptions are not
-                // handled here.
-                if (ex.GetType() == typeof(System.Net.WebException))
+                // Any failure offers a retry.
+                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                // Retry queues another full attempt, including the 800 ms delay. Offline
+                // zeroes the team average and charts the week data already held.
+                if (result1)
                 {
-                    var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
-                    // Retry queues another full attempt, including the 800 ms delay. Offline
-                    // zeroes the team average and charts the week data already held.
-                    if (result1)
+                    Device.BeginInvokeOnMainThread(GetTeamData);
+                }
+                else
+                {
+                    TotalStepsTeam.Text = "0";
+                    UserLoaderIndicator.IsVisible = false;
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
-                        Device.BeginInvokeOnMainThread(GetTeamData);
-                    }
-                    else
-                    {
-                        TotalStepsTeam.Text = "0";
-                        UserLoaderIndicator.IsVisible = false;
-                        Device.BeginInvokeOnMainThread(async () =>
+                      var curentWeekDatas = homeViewModel.GraphDatas;
+                      if (curentWeekDatas != null)
+                      {
+                        var entries = new List<Microcharts.Entry>();
+                        int i = 0;
+                        foreach (var item in curentWeekDatas)
                         {
-                          var curentWeekDatas = homeViewModel.GraphDatas;
-                          if (curentWeekDatas != null)
+                          Microcharts.Entry entry = new Microcharts.Entry(float.Parse(item.Step))
                           {
-                            var entries = new List<Microcharts.Entry>();
-                            int i = 0;
-                            foreach (var item in curentWeekDatas)
-                            {
-                              Microcharts.Entry entry = new Microcharts.Entry(float.Parse(item.Step))
-                              {
-                                Label = item.Day,
-                                ValueLabel = item.Step,
-                                Color = SkiaSharp.SKColor.Parse(colors[i]),
-                                TextColor = SkiaSharp.SKColor.Parse("#404040")
-                              };
-                              entries.Add(entry);
-                              i++;
+                            Label = item.Day,
+                            ValueLabel = item.Step,
+                            Color = SkiaSharp.SKColor.Parse(colors[i]),
+                            TextColor = SkiaSharp.SKColor.Parse("#404040")
+                          };
+                          entries.Add(entry);
+                          i++;
 
-                            }
+                        }
 
-                            var chart = new BarChart
-                            {
-                              Entries = entries,
-                              AnimationDuration = new TimeSpan(0, 0, 0, 0, 1300),
-                              LabelTextSize = 25,
-                              LabelColor = SkiaSharp.SKColor.Parse("#404040"),
-                              Typeface = SkiaSharp.SKTypeface.FromFamilyName("San Francisco", SkiaSharp.SKTypefaceStyle.Normal)
-                            };
+                        var chart = new BarChart
+                        {
+                          Entries = entries,
+                          AnimationDuration = new TimeSpan(0, 0, 0, 0, 1300),
+                          LabelTextSize = 25,
+                          LabelColor = SkiaSharp.SKColor.Parse("#404040"),
+                          Typeface = SkiaSharp.SKTypeface.FromFamilyName("San Francisco", SkiaSharp.SKTypefaceStyle.Normal)
+                        };
 
-                            chartView.Chart = chart;
-                          }
+                        chartView.Chart = chart;
+                      }
 
-                        });
-                    }
+                    });
                 }
             }
         }
 
         /// <summary>
-        /// The participant result arrives through RefreshUserDataMessage. Only a WebException is
-        /// handled.
+        /// The participant result arrives through RefreshUserDataMessage. Any failure offers a
+        /// retry.
         /// </summary>
         private async void GetUserData()
         {
@@ -548,49 +550,46 @@ namespace PodoChallenge
             {
                 await homeViewModel.GetParticipant();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                if (ex.GetType() == typeof(System.Net.WebException))
+                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                if (result1)
                 {
-                    var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
-                    if (result1)
+                    Device.BeginInvokeOnMainThread(GetUserData);
+                }
+                else
+                {
+                    // When the user chooses to stay offline, the week data already held is
+                    // charted with default styling.
+                    UserLoaderIndicator.IsVisible = false;
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
-                        Device.BeginInvokeOnMainThread(GetUserData);
-                    }
-                    else
-                    {
-                        // When the user chooses to stay offline, the week data already held is
-                        // charted with default styling.
-                        UserLoaderIndicator.IsVisible = false;
-                        Device.BeginInvokeOnMainThread(async () =>
+                        var curentWeekDatas = homeViewModel.GraphDatas;
+                        if (curentWeekDatas != null)
                         {
-                            var curentWeekDatas = homeViewModel.GraphDatas;
-                            if (curentWeekDatas != null)
+                        var entries = new List<Microcharts.Entry>();
+                        int i = 0;
+                        foreach (var item in curentWeekDatas)
+                        {
+                            Microcharts.Entry entry = new Microcharts.Entry(float.Parse(item.Step))
                             {
-                            var entries = new List<Microcharts.Entry>();
-                            int i = 0;
-                            foreach (var item in curentWeekDatas)
-                            {
-                                Microcharts.Entry entry = new Microcharts.Entry(float.Parse(item.Step))
-                                {
-                                  Label = item.Day,
-                                  ValueLabel = item.Step,
-                                  Color = SkiaSharp.SKColor.Parse(colors[i])
-                                };
-                                entries.Add(entry);
-                                    i++;
-
-                                }
-
-                            var chart = new BarChart
-                            {
-                              Entries = entries
+                              Label = item.Day,
+                              ValueLabel = item.Step,
+                              Color = SkiaSharp.SKColor.Parse(colors[i])
                             };
+                            entries.Add(entry);
+                                i++;
 
-                            chartView.Chart = chart;
                             }
-                        });
-                    }
+
+                        var chart = new BarChart
+                        {
+                          Entries = entries
+                        };
+
+                        chartView.Chart = chart;
+                        }
+                    });
                 }
             }
         }
@@ -635,23 +634,21 @@ namespace PodoChallenge
                     Helpers.Settings.CountryName = string.Empty;
                     Helpers.Settings.CountryID = string.Empty;
                     // Inserts the login page under this one and then pops, so Back cannot return
-                    // to the home page.
+                    // to the home page. The popped page stops listening to the messages first.
+                    Messenger.Default.Unregister(this);
                     Navigation.InsertPageBefore(new LoginPage(initViewModel), this);
                     await Navigation.PopAsync().ConfigureAwait(false);
 
                 }
                 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                if (ex.GetType() == typeof(System.Net.WebException))
+                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                if (result1)
                 {
-                    var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
-                    if (result1)
-                    {
-                        // Retry sends again. Offline leaves SyncDate unchanged.
-                        Device.BeginInvokeOnMainThread(SendUserStep);
-                    }
+                    // Retry sends again. Offline leaves SyncDate unchanged.
+                    Device.BeginInvokeOnMainThread(SendUserStep);
                 }
             }
         }

@@ -187,10 +187,10 @@ namespace PodoChallenge
                 initViewModel.Password = account.Id;
 
                 // Tokens are saved before the user check, so they stay stored even when the user
-                // is unknown. The indexers require both keys to be present in the account
-                // properties.
+                // is unknown. A repeat sign-in brings no refresh token and keeps the stored one.
                 Helpers.Settings.AccessToken = e.Account.Properties["access_token"];
-                Helpers.Settings.RefreshToken = e.Account.Properties["refresh_token"];
+                if (e.Account.Properties.ContainsKey("refresh_token"))
+                    Helpers.Settings.RefreshToken = e.Account.Properties["refresh_token"];
 
                 // Only a user that CheckUser confirms goes on to LoginUser; otherwise the
                 // unknown-email message shows.

@@ -168,7 +168,7 @@ namespace PodoChallenge
                 return false;
             }
             var txt = MailEntry.Text;
-            var regexMail = new System.Text.RegularExpressions.Regex("^[a-z0-9][-a-z0-9._]+@([-a-z0-9]+\\.)+[a-z]{2,5}$");
+            var regexMail = new System.Text.RegularExpressions.Regex("^[a-z0-9][-a-z0-9._]+@([-a-z0-9]+\\.)+[a-z]{2,}$", RegexOptions.IgnoreCase);
 
             return regexMail.Match(txt).Success;
         }
@@ -189,7 +189,8 @@ namespace PodoChallenge
                 initViewModel.UserMail = googleUser.Email;
                 initViewModel.Password = googleUser.Id;
                 Settings.AccessToken = e.Account.Properties["access_token"];
-                Settings.RefreshToken = e.Account.Properties["refresh_token"];
+                if (e.Account.Properties.ContainsKey("refresh_token"))
+                    Settings.RefreshToken = e.Account.Properties["refresh_token"];
 
                 if (await initViewModel.CheckUser())
                 {

@@ -41,17 +41,13 @@ namespace PodoChallenge
             {
                 await ViewModel.LoadRank();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Only an exact WebException type gets the retry prompt. Subclasses and all other
-                // exceptions are swallowed silently.
-                if (ex.GetType() == typeof(System.Net.WebException))
-                {
-                    if (await DisplayAlert(AppResource.Error, AppResource.NeedInternet, AppResource.Retry, AppResource.Cancel))
-                        Device.BeginInvokeOnMainThread(GetRankingData);
-                    else
-                        await Navigation.PopAsync();
-                }
+                // Any failure gets the retry prompt.
+                if (await DisplayAlert(AppResource.Error, AppResource.NeedInternet, AppResource.Retry, AppResource.Cancel))
+                    Device.BeginInvokeOnMainThread(GetRankingData);
+                else
+                    await Navigation.PopAsync();
             }
             
         }

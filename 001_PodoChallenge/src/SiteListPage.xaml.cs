@@ -50,21 +50,17 @@ namespace PodoChallenge
                     itemList.Add(item);
                 }
                 SiteListView.ItemsSource = itemList;
-                // The handler is added on every successful load, so each return to this page
-                // attaches it once more.
+                // Detached first, so a return to this page that loads again leaves one handler.
+                SiteListView.ItemTapped -= TeamListView_ItemTapped;
                 SiteListView.ItemTapped += TeamListView_ItemTapped;
                 LoaderIndicator.IsVisible = false;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // Only an exact WebException retries, after the alert is dismissed; any other
-                // failure is swallowed and leaves the spinner showing.
-                if(ex.GetType() == typeof(WebException))
-                {
-                    LoaderIndicator.IsVisible = false;
-                    await DisplayAlert(AppResource.Error, AppResource.NeedInternet, AppResource.Retry);
-                    Device.BeginInvokeOnMainThread(LoadSite);
-                }
+                // Any failure retries, after the alert is dismissed.
+                LoaderIndicator.IsVisible = false;
+                await DisplayAlert(AppResource.Error, AppResource.NeedInternet, AppResource.Retry);
+                Device.BeginInvokeOnMainThread(LoadSite);
             }
         }
 
@@ -83,12 +79,15 @@ namespace PodoChallenge
             Settings.TeamID = initViewModel.SiteID;
             Settings.SiteName = initViewModel.SiteName;
             var userID = await initViewModel.CreateUser();
-            // A null or "0" id keeps whatever UserID was stored before, yet the user is still
-            // marked synced and sent home.
-            if(userID != null && userID != "0")
+            // A null or "0" id means the user was not created: the device stays unsynced and the
+            // user stays on this page to choose again.
+            if(userID == null || userID == "0")
             {
-                Settings.UserID = userID;
+                BlackGrid.IsVisible = false;
+                await DisplayAlert(AppResource.Error, AppResource.NeedInternet, "Ok");
+                return;
             }
+            Settings.UserID = userID;
 
             Settings.IsSync = true;            
             // Inserting home below this page and then popping replaces the page, so Back cannot

@@ -21,9 +21,9 @@ namespace PodoChallenge
 
             NavigationPage.SetHasNavigationBar(this, false);
 
-            // Blocks the constructor until the team list is loaded, so the list is filled before
-            // the page is shown.
-            Task.Run(LoadTeams).Wait();
+            // Loads the team list on the UI thread without blocking it; the list fills in when the
+            // teams arrive.
+            Device.BeginInvokeOnMainThread(async () => await LoadTeams());
         }
 
         private async Task LoadTeams()
@@ -51,11 +51,16 @@ namespace PodoChallenge
             Settings.SiteName = initViewModel.SiteName;
             Settings.TeamID = initViewModel.TeamID;
             Settings.TeamName = item.Name;
-            // Every profile choice is saved before the server call, and UserID is set only once
-            // CreateUser returns.
+            // Every profile choice is saved before the server call. UserID is set, and the device
+            // marked synced, only once CreateUser returns an id; without one the user stays here.
+            var userID = await initViewModel.CreateUser();
+            if (userID == null)
+            {
+                await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, "Ok");
+                return;
+            }
+            Settings.UserID = userID;
             Settings.IsSync = true;
-
-            Settings.UserID = await initViewModel.CreateUser();
 
             // Putting the home page beneath this page and then popping leaves the home page in
             // place of this one, so going back does not return to team selection.

@@ -64,24 +64,19 @@ namespace PodoChallenge
             {
                 await rankingViewModel.GetTeamRanking();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                // Only an exact WebException offers a retry; any other exception is swallowed and
-                // leaves the spinner as it was.
-                if (e.GetType() == typeof(System.Net.WebException))
+                // Any failure offers a retry.
+                bool answerRetry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.Cancel);
+                if (answerRetry)
+                    Device.BeginInvokeOnMainThread(GetTeamRankingList);
+                else
                 {
-                    bool answerRetry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.Cancel);
-                    if (answerRetry)
-                        Device.BeginInvokeOnMainThread(GetTeamRankingList);
-                    else
-                    {
-                        // On cancel, the spinner is hidden and the list is shown so the page does
-                        // not stay stuck loading.
-                        TeamLoaderIndicator.IsVisible = false;
-                        TeamLoaderIndicator.IsRunning = false;
-                        TeamRankingListView.IsVisible = true;
-                    }
-
+                    // On cancel, the spinner is hidden and the list is shown so the page does
+                    // not stay stuck loading.
+                    TeamLoaderIndicator.IsVisible = false;
+                    TeamLoaderIndicator.IsRunning = false;
+                    TeamRankingListView.IsVisible = true;
                 }
 
             }

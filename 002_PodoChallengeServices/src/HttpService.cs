@@ -30,7 +30,7 @@ namespace PodoChallenge.Services
 
         public async Task<T> GetSingleDataAsync<T>(string url, string id = null)
         {
-            object data = new object();
+            object data = default(T);
 
             if (Client == null)
             {

@@ -18,7 +18,7 @@ namespace PodoChallenge.Services
 
         public async Task<bool> CheckCreation(string mail)
         {
-            return await HttpService.GetBooleanAsync(Constants.CHECK_CREATION+ mail, null);
+            return await HttpService.GetBooleanAsync(Constants.CHECK_CREATION+ Uri.EscapeDataString(mail), null);
         }
 
         public async Task<List<Participant>> GetAllParticipants()
@@ -44,7 +44,7 @@ namespace PodoChallenge.Services
 
         public async Task<Models.Participant> GetParticipant(string idParticipant, Event currentEvent)
         {
-            var id = 8;
+            var id = currentEvent.id;
            return await HttpService.GetSingleDataAsync<Models.Participant>(Constants.PARTICIPANT + "/" + idParticipant + "/" + id);
         }
 
@@ -55,7 +55,8 @@ namespace PodoChallenge.Services
 
         public async Task<List<Site>> GetRankingSites(string countryID)
         {
-            return await HttpService.GetDataAsync<Site>(Constants.GET_SITES);
+            var allsites = await HttpService.GetDataAsync<Site>(Constants.GET_SITES);
+            return allsites.Where(s => (s.countryID.ToString() == countryID)).OrderByDescending(s => s.avgStep).ToList();
         }
 
         public async Task<List<Team>> GetRankingTeams(string siteID)
@@ -93,7 +94,7 @@ namespace PodoChallenge.Services
 
         public async Task<LoginResponseValue> LoginUser(Participant participant)
         {
-            var result = await HttpService.GetResponseAsync(string.Format(Constants.GET_PARTICIPANT, participant.mail,participant.pwd));
+            var result = await HttpService.GetResponseAsync(string.Format(Constants.GET_PARTICIPANT, Uri.EscapeDataString(participant.mail),Uri.EscapeDataString(participant.pwd)));
             return result;
         }
 
@@ -105,6 +106,7 @@ namespace PodoChallenge.Services
                 var client = new System.Net.Http.HttpClient();
                 var content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json");
                 var result = await client.PostAsync(Constants.STEPS, content);
+                result.EnsureSuccessStatusCode();
                 var response = JsonConvert.DeserializeObject<Steps>(result.Content.ReadAsStringAsync().Result);
                 return String.Empty;
             }
@@ -122,6 +124,10 @@ namespace PodoChallenge.Services
                 var client = new System.Net.Http.HttpClient();
                 var content = new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json");
                 var result = await client.PostAsync(Constants.PARTICIPANT, content);
+                if (!result.IsSuccessStatusCode)
+                {
+                    return null;
+                }
                 var response = JsonConvert.DeserializeObject<Participant>(result.Content.ReadAsStringAsync().Result);
 
                 if (response != null)

@@ -46,8 +46,8 @@ namespace PodoChallenge.ViewModels
                 }
                 else
                 {
-                    AvgRank = (teamData.rankByAVG == 1) ? " " + teamData.rankByAVG.ToString() + "st " : " " + teamData.rankByAVG.ToString() + "th ";
-                    SumRank = (teamData.rankBySUM == 1) ? " " + teamData.rankBySUM.ToString() + "st " : " " + teamData.rankBySUM.ToString() + "th ";
+                    AvgRank = " " + teamData.rankByAVG.ToString() + EnglishSuffix(teamData.rankByAVG) + " ";
+                    SumRank = " " + teamData.rankBySUM.ToString() + EnglishSuffix(teamData.rankBySUM) + " ";
                     AvgSteps = teamData.avgStep.ToString() + " steps";
                     SumSteps = teamData.sumStep.ToString() + " steps";
 
@@ -71,6 +71,16 @@ namespace PodoChallenge.ViewModels
             }
 
             Messenger.Default.Send(new RefreshDetailPageMessage(false));
+        }
+
+        // 1st, 2nd, 3rd, 4th ... 11th, 12th, 13th ... 21st, 22nd.
+        static string EnglishSuffix(int rank)
+        {
+            if (rank % 100 / 10 == 1)
+            {
+                return "th";
+            }
+            return rank % 10 == 1 ? "st" : rank % 10 == 2 ? "nd" : rank % 10 == 3 ? "rd" : "th";
         }
     }
 

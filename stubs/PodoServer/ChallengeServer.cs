@@ -56,7 +56,7 @@ public static class ChallengeServer
         app.MapGet("/api/Participants/{id:int}/{eventId:int}", (int id, int eventId) => Locked(() =>
         {
             var participant = Data.participants.FirstOrDefault(p => p.id == id);
-            if (participant == null)
+            if (participant == null || !Data.events.Any(e => e.id == eventId))
             {
                 return Results.NotFound();
             }
@@ -76,6 +76,10 @@ public static class ChallengeServer
         }));
         app.MapPost("/api/Participants", (ParticipantRow body) => Locked(() =>
         {
+            if (Data.participants.Any(p => SameMail(p.mail, body.mail)))
+            {
+                return Results.Conflict(new { message = "This mail is already used." });
+            }
             body.id = Data.participants.Select(p => p.id).DefaultIfEmpty(0).Max() + 1;
             Data.participants.Add(body);
             return Results.Json(DescribeParticipant(body));

@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.Auth's Google sign-in: no browser and no Google server. The presenter signs in
 // with the account named by PODO_GOOGLE_MAIL and PODO_GOOGLE_ID (unset: the user cancelled), and a
-// request answers the userinfo call from that account.
+// request answers the userinfo call from that account. As Google does, only an account's first
+// sign-in (its consent) brings a refresh token.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -67,6 +68,8 @@ namespace Xamarin.Auth.Presenters
 {
     public class OAuthLoginPresenter
     {
+        static readonly HashSet<string> consented = new HashSet<string>();
+
         public void Login(OAuth2Authenticator authenticator)
         {
             var mail = Environment.GetEnvironmentVariable("PODO_GOOGLE_MAIL");
@@ -80,7 +83,10 @@ namespace Xamarin.Auth.Presenters
             account.Properties["email"] = mail;
             account.Properties["id"] = id;
             account.Properties["access_token"] = Guid.NewGuid().ToString("N");
-            account.Properties["refresh_token"] = Guid.NewGuid().ToString("N");
+            if (consented.Add(mail))
+            {
+                account.Properties["refresh_token"] = Guid.NewGuid().ToString("N");
+            }
             authenticator.OnCompleted(account);
         }
     }

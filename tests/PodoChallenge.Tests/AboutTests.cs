@@ -76,12 +76,17 @@ namespace PodoChallenge.Tests
         [Fact]
         public void TeamListCreatesTheParticipantInTheTappedTeam()
         {
-            Start("iOS");
-            var teams = Phone.Do(page => page.Navigation.PushAsync(new TeamListPage(new InitViewModel
+            InitViewModel Olga(string mail) => new InitViewModel
             {
-                Username = "Olga", UserMail = "olga@podo.test", Password = "pass1234", CountryID = "2", SiteID = "2", SiteName = "Bruxelles"
-            })));
+                Username = "Olga", UserMail = mail, Password = "pass1234", CountryID = "2", SiteID = "2", SiteName = "Bruxelles"
+            };
+            Start("iOS");
+            var teams = Phone.Do(page => page.Navigation.PushAsync(new TeamListPage(Olga("alice@podo.test"))));
             Assert.Contains("- Team Bruxelles\n", teams);
+            Assert.Contains("ALERT Error: An internet connection is needed. [Ok]", Run("tap Team Bruxelles"));
+            Assert.StartsWith("== TeamListPage", Run("ok"));
+
+            Phone.Do(page => page.Navigation.PushAsync(new TeamListPage(Olga("olga@podo.test"))));
             Assert.Contains("== HomePage", Run("tap Team Bruxelles"));
             Assert.Equal(2, Participant("olga@podo.test").teamID);
         }

@@ -1,4 +1,5 @@
 using System.Globalization;
+using PodoChallenge.Services;
 using PodoServer;
 
 namespace PodoChallenge.Tests
@@ -7,6 +8,19 @@ namespace PodoChallenge.Tests
     {
         [Fact]
         public void HomeShowsAndSendsTheStepsAndSumsUpYesterdayOnANewDay()
+        {
+            ChallengeServer.Data.events[0].id = 9;
+            try
+            {
+                HomeShowsAndSendsTheSteps();
+            }
+            finally
+            {
+                ChallengeServer.Data.events[0].id = 8;
+            }
+        }
+
+        void HomeShowsAndSendsTheSteps()
         {
             var home = SignUpOnIos("Mia", "mia@podo.test");
             Assert.Matches(@"Today\n4200\nsteps\nAverage: \d+ steps\n", home);
@@ -20,9 +34,18 @@ namespace PodoChallenge.Tests
             Assert.Equal((9100, 6500, -1), (StepsOn("mia@podo.test", 1), StepsOn("mia@podo.test", 2), StepsOn("mia@podo.test", 3)));
             Assert.DoesNotContain("Yesterday", Run("tap YesterdayContainer"));
 
+            var offline = Rerouted(nameof(Constants.PARTICIPANT), ClosedPort, () => Start("iOS"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry/Offline]", offline);
+            Assert.Matches(@"Average: \d+ steps\n", Run("ok"));
+
             File.WriteAllText(StepsFile, "0 5000");
             Assert.Contains("Today\n5000\n", Run("resume"));
             Assert.Equal(5000, StepsOn("mia@podo.test", 0));
+            File.WriteAllText(StepsFile, "0 5300");
+            var refused = Rerouted(nameof(Constants.STEPS), Constants.SERVER_URL + "missing/", () => Run("tap RefreshButton"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry/Offline]", refused);
+            Assert.Equal(5000, StepsOn("mia@podo.test", 0));
+            Run("cancel");
             File.WriteAllText(StepsFile, "0 5600");
             Assert.Contains("Today\n5600\n", Run("tap RefreshButton"));
             Assert.Equal(5600, StepsOn("mia@podo.test", 0));
@@ -57,6 +80,9 @@ namespace PodoChallenge.Tests
             Assert.Contains("phone: analytics event: User with id = 0 => USERNAME : Alice", screen);
             Assert.Contains("ALERT Oops: Please log in again. [Ok]", screen);
             Assert.StartsWith("== LoginPage", Run("ok"));
+            var again = Run("type MailEntry alice@podo.test", "type PasswordEntry walk1234", "tap LOG IN");
+            Assert.Contains("Average: ", again);
+            Assert.DoesNotContain("ALERT", again);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using PodoChallenge.Services;
 using PodoDevice;
 using PodoServer;
 
@@ -44,6 +45,25 @@ namespace PodoChallenge.Tests
             ChallengeServer.Data.steps.SingleOrDefault(s => s.participantID == Participant(mail).id && s.date == DateTime.Today.AddDays(-daysAgo))?.numberStepInDay ?? -1;
 
         protected string Run(params string[] commands) => commands.Select(Phone.Run).ToList().Last();
+
+        protected const string ClosedPort = "http://127.0.0.1:1/";
+
+        // Runs a step while one of the app's addresses (a field of Constants) points elsewhere: at a
+        // closed port as when the network is down, or at a missing route of the server.
+        protected static T Rerouted<T>(string constant, string server, Func<T> step)
+        {
+            var field = typeof(Constants).GetField(constant);
+            var address = (string)field.GetValue(null);
+            field.SetValue(null, address.Replace(Constants.SERVER_URL, server));
+            try
+            {
+                return step();
+            }
+            finally
+            {
+                field.SetValue(null, address);
+            }
+        }
 
         protected static void SignInWithGoogle(string mail, string id)
         {

@@ -11,18 +11,23 @@ namespace PodoChallenge.Tests
         public void TeamRankingPutsMySiteFirstThenTheSitesByName()
         {
             LogInOnIos("chloe@podo.test", "chloe5678");
-            var rows = Rows(Run("tap TeamContainerView"));
+            ChallengeServer.Data.sites.Add(new SiteRow(91, "Yvoire", 1));
+            var offline = Rerouted(nameof(Services.Constants.GET_SITES), ClosedPort, () => Run("tap TeamContainerView"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry/Cancel]", offline);
+            var rows = Rows(Run("ok"));
             Assert.Matches(@"^- Annecy \| France \| \d+ \*$", rows[0]);
             var others = rows.Skip(1).Select(r => r.Split(" | ")[0]).ToList();
             Assert.Equal(others.OrderBy(n => n), others);
             Assert.Contains("- Lyon", others);
+            Assert.DoesNotContain("- Bruxelles", others);
             Assert.StartsWith("== TeamDetailPage", Run("tap Lyon"));
+            Assert.DoesNotContain("crashed", Run("back", "tap Yvoire"));
         }
 
         [Fact]
         public void TeamDetailShowsRanksWithOrdinalsAndMembersByAverage()
         {
-            ChallengeServer.Data.sites.Add(new SiteRow(90, "Zermatt", 2));
+            ChallengeServer.Data.sites.Add(new SiteRow(90, "Zermatt", 1));
             ChallengeServer.Data.teams.Add(new TeamRow(90, "Team Zermatt", 90));
             ChallengeServer.Data.participants.Add(new ParticipantRow { id = 90, pseudo = "Low", mail = "low@podo.test", teamID = 90 });
             ChallengeServer.Data.participants.Add(new ParticipantRow { id = 91, pseudo = "Top", mail = "top@podo.test", teamID = 90 });
@@ -42,7 +47,9 @@ namespace PodoChallenge.Tests
         public void UserRankingMarksMeAndTellsMyPlace()
         {
             SignUpOnIos("Noa", "noa@podo.test");
-            var ranking = Run("tap GraphContainerView");
+            var offline = Rerouted(nameof(Services.Constants.PARTICIPANT), ClosedPort, () => Run("tap GraphContainerView"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry/Cancel]", offline);
+            var ranking = Run("ok");
             var mine = Rows(ranking).Single(r => r.EndsWith(" *"));
             var place = mine.Split(" | ")[0].Substring(2);
             Assert.Equal($"- {place} | Noa | Lyon | 4200 *", mine);

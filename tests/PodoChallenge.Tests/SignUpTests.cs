@@ -1,3 +1,4 @@
+using PodoChallenge.Services;
 using PodoServer;
 
 namespace PodoChallenge.Tests
@@ -25,13 +26,15 @@ namespace PodoChallenge.Tests
         public void CountryAndSiteChoiceCreatesTheParticipant()
         {
             ToAccountCreation("iOS");
-            var countries = Run("type NameEntry Jade", "type MailEntry jade@podo.test", "type PasswordEntry pace4321", "type ConfirmPasswordEntry pace4321", "tap NEXT");
-            Assert.Contains("- Belgique\n- France\n", countries);
-            var sites = Run("tap France");
+            var offline = Rerouted(nameof(Constants.GET_COUNTRIES), ClosedPort, () => Run("type NameEntry Jade", "type MailEntry jade@podo.test", "type PasswordEntry pace4321", "type ConfirmPasswordEntry pace4321", "tap NEXT"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry]", offline);
+            Assert.Contains("- Belgique\n- France\n", Run("ok"));
+            Assert.Contains("ALERT Error: An internet connection is needed. [Retry]", Rerouted(nameof(Constants.GET_SITES), ClosedPort, () => Run("tap France")));
+            var sites = Run("ok");
             Assert.StartsWith("== SiteListPage", sites);
             Assert.Contains("- Annecy\n- Lyon\n", sites);
 
-            Assert.Contains("== HomePage", Run("tap Lyon"));
+            Assert.Contains("== HomePage", Run("resume", "tap Lyon"));
             var jade = ChallengeServer.Data.participants.Single(p => p.mail == "jade@podo.test");
             Assert.Equal(("Jade", 1, new Services.CryptoService().SHA512StringHash("pace4321")), (jade.pseudo, jade.teamID, jade.pwd));
         }
@@ -47,6 +50,8 @@ namespace PodoChallenge.Tests
 
             ToAccountCreation("Android");
             SignInWithGoogle("kim@gmail.test", "google-kim-7");
+            Assert.StartsWith("== CountryListPage", Run("type NameEntry Kim", "tap Connect with Google"));
+            ToAccountCreation("Android");
             Assert.StartsWith("== CountryListPage", Run("type NameEntry Kim", "tap Connect with Google"));
         }
     }
