@@ -55,8 +55,7 @@ namespace PodoChallenge.Services
 
         public async Task<List<Site>> GetRankingSites(string countryID)
         {
-            var allsites = await HttpService.GetDataAsync<Site>(Constants.GET_SITES);
-            return allsites.Where(s => (s.countryID.ToString() == countryID)).OrderByDescending(s => s.avgStep).ToList();
+            return (await GetSites(countryID)).OrderByDescending(s => s.avgStep).ToList();
         }
 
         public async Task<List<Team>> GetRankingTeams(string siteID)
