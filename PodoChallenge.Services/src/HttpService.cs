@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -30,7 +31,7 @@ namespace PodoChallenge.Services
 
         public async Task<T> GetSingleDataAsync<T>(string url, string id = null)
         {
-            object data = default(T);
+            T data = default(T);
 
             if (Client == null)
             {
@@ -46,7 +47,7 @@ namespace PodoChallenge.Services
                 var result = await response.Content.ReadAsStringAsync();
                 data = JsonConvert.DeserializeObject<T>(result);
             }
-            return (T)data;
+            return data;
         }
 
         public async Task<string> GetStringAsync(string url, string id = null)
@@ -69,7 +70,6 @@ namespace PodoChallenge.Services
 
         public async Task<bool> GetBooleanAsync(string url, string id = null)
         {
-            bool exist = false;
             if (Client == null)
             {
                 Client = new HttpClient();
@@ -80,10 +80,10 @@ namespace PodoChallenge.Services
 
             if (response.IsSuccessStatusCode)
             {
-                return await response.Content.ReadAsStringAsync() == "true" ? true : false;
+                return await response.Content.ReadAsStringAsync() == "true";
             }
 
-            return exist;
+            return false;
         }
 
         public async Task<LoginResponseValue> GetResponseAsync(string url)
@@ -94,21 +94,20 @@ namespace PodoChallenge.Services
                 Client = new HttpClient();
             }
 
-            var uri = new Uri(string.Format(url));
+            var uri = new Uri(url);
             var resp = await Client.GetAsync(uri);
 
             if (resp.IsSuccessStatusCode)
             {
                 response.LoginResponse = Models.LoginResponse.OK;
                 var result = await resp.Content.ReadAsStringAsync();
-                var data = JsonConvert.DeserializeObject<Participant>(result);
-                response.Participant=data;
+                response.Participant = JsonConvert.DeserializeObject<Participant>(result);
             }
-            else if ((int)resp.StatusCode == 404)
+            else if (resp.StatusCode == HttpStatusCode.NotFound)
             {
                 response.LoginResponse = Models.LoginResponse.MAIL_ERR;
             }
-            else if ((int)resp.StatusCode == 401)
+            else if (resp.StatusCode == HttpStatusCode.Unauthorized)
             {
                 response.LoginResponse = Models.LoginResponse.PASSWORD_ERR;
             }

@@ -38,14 +38,13 @@ namespace PodoChallenge.Services
 
         public async Task<Event> GetEvent()
         {
-            var even = await HttpService.GetDataAsync<Event>(Constants.EVENT);
-            return even.FirstOrDefault();
+            var events = await HttpService.GetDataAsync<Event>(Constants.EVENT);
+            return events.FirstOrDefault();
         }
 
-        public async Task<Models.Participant> GetParticipant(string idParticipant, Event currentEvent)
+        public async Task<Participant> GetParticipant(string idParticipant, Event currentEvent)
         {
-            var id = currentEvent.id;
-           return await HttpService.GetSingleDataAsync<Models.Participant>(Constants.PARTICIPANT + "/" + idParticipant + "/" + id);
+           return await HttpService.GetSingleDataAsync<Participant>(Constants.PARTICIPANT + "/" + idParticipant + "/" + currentEvent.id);
         }
 
         public async Task<string> GetPINCode()
@@ -93,8 +92,7 @@ namespace PodoChallenge.Services
 
         public async Task<LoginResponseValue> LoginUser(Participant participant)
         {
-            var result = await HttpService.GetResponseAsync(string.Format(Constants.GET_PARTICIPANT, Uri.EscapeDataString(participant.mail),Uri.EscapeDataString(participant.pwd)));
-            return result;
+            return await HttpService.GetResponseAsync(string.Format(Constants.GET_PARTICIPANT, Uri.EscapeDataString(participant.mail),Uri.EscapeDataString(participant.pwd)));
         }
 
         public async Task<string> PostSteps(Steps steps)
