@@ -12,7 +12,7 @@ namespace PodoChallenge.ViewModels
             androidServices = SimpleIoc.Default.GetInstance<IAndroidServices>();
         }
 
-        public bool IsAndroid0()
+        public bool IsAndroidO()
         {
             return androidServices.IsAndroidO();
         }

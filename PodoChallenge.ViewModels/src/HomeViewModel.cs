@@ -202,8 +202,7 @@ namespace PodoChallenge.ViewModels
         {
             Messenger.Default.Send(new RefreshTeamDataMessage(true));
             Site = await PodoService.GetSite(SiteID);
-            string avgTotalStep = await PodoService.GetAverageEvent(CurrentEvent.id.ToString());
-            AverageTotalSteps = avgTotalStep;
+            AverageTotalSteps = await PodoService.GetAverageEvent(CurrentEvent.id.ToString());
 
             Messenger.Default.Send(new RefreshTeamDataMessage(false));
         }

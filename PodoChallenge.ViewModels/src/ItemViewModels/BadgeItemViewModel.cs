@@ -7,12 +7,12 @@ namespace PodoChallenge.ViewModels.ItemViewModels
         public string Title { get; set; }
         public string Description { get; set; }
 
-        public BadgeItemViewModel(string title, string description, string badgeImage, bool IsLocked)
+        public BadgeItemViewModel(string title, string description, string badgeImage, bool isLocked)
         {
             BadgeImage = badgeImage;
             Description = description;
             Title = title;
-            this.IsLocked = IsLocked;
+            IsLocked = isLocked;
         }
     }
 }
