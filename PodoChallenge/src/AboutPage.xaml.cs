@@ -28,7 +28,7 @@ namespace PodoChallenge
             NavigationPage.SetHasNavigationBar(this, true);
 		}
 
-		async void Handle_Clicked(object sender, EventArgs e)
+		async void Disconnect_Clicked(object sender, EventArgs e)
 		{
             // Logout resets the sync state as well as the stored user, team, site and country, so
             // the next login starts with no saved sync date.

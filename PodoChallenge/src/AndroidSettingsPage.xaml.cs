@@ -17,7 +17,7 @@ namespace PodoChallenge
             this.ViewModel = androidSettingsViewModel;
         }
 
-        private async void Handle_Clicked(object sender, EventArgs e)
+        private async void Next_Clicked(object sender, EventArgs e)
         {
             // Put the next page under this one before popping, so the back stack goes to
             // NameTeamPage and this screen can't be returned to with the back button.
@@ -26,7 +26,7 @@ namespace PodoChallenge
             await Navigation.PopAsync().ConfigureAwait(false);
         }
 
-        private void Handle_Clicked_1(object sender, EventArgs e)
+        private void Settings_Clicked(object sender, EventArgs e)
         {
             ViewModel.OpenSettings();
         }

@@ -16,7 +16,7 @@ namespace PodoChallenge
         {
             InitializeComponent();
             this.initViewModel = initViewModel;
-            CountryListView.ItemTapped += TeamListView_ItemTapped;
+            CountryListView.ItemTapped += CountryListView_ItemTapped;
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             LoaderIndicator.IsVisible = false;
         }
@@ -35,7 +35,7 @@ namespace PodoChallenge
         {
             LoaderIndicator.IsVisible = true;
 
-            System.Collections.Generic.List<TeamItemViewModel> listTeam = new System.Collections.Generic.List<TeamItemViewModel>();
+            System.Collections.Generic.List<TeamItemViewModel> countryItems = new System.Collections.Generic.List<TeamItemViewModel>();
             try
             {
                 var response = await initViewModel.GetCountryList();
@@ -45,14 +45,11 @@ namespace PodoChallenge
                     response = response.OrderBy(c => c.name).ToList();
                     foreach (Country country in response)
                     {
-                        var name = country.name;
-                        var id = country.id;
-                        var ct = new TeamItemViewModel(name, id.ToString());
-                        listTeam.Add(ct);
+                        countryItems.Add(new TeamItemViewModel(country.name, country.id.ToString()));
                     }
                 }
                 // Set even when the response is null, giving an empty list rather than stale rows.
-                CountryListView.ItemsSource = listTeam;
+                CountryListView.ItemsSource = countryItems;
             }
             catch (Exception)
             {
@@ -64,12 +61,12 @@ namespace PodoChallenge
             LoaderIndicator.IsVisible = false;
         }
 
-        async void TeamListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        async void CountryListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             // Reads SelectedItem rather than the tapped item; both refer to the same row under
             // single selection.
-            TeamItemViewModel team = (sender as ListView).SelectedItem as TeamItemViewModel;
-            initViewModel.CountryID = team.Id;
+            TeamItemViewModel country = (sender as ListView).SelectedItem as TeamItemViewModel;
+            initViewModel.CountryID = country.Id;
             await Navigation.PushAsync(new SiteListPage(initViewModel));
         }
     }

@@ -41,7 +41,7 @@ namespace PodoChallenge
             }
         }
 
-        private void Handle_Clicked(object sender, System.EventArgs e)
+        private void Settings_Clicked(object sender, System.EventArgs e)
         {
             // Opens the device settings so the user can follow the sync steps shown above.
             androidServices.LaunchSettings();

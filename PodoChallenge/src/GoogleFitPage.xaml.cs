@@ -41,7 +41,7 @@ namespace PodoChallenge
             NextButton.IsVisible = isInstall;
         }
 
-        private async void Handle_Clicked(object sender, System.EventArgs e)
+        private async void Next_Clicked(object sender, System.EventArgs e)
         {
             // Inserting the next page beneath this one and then popping replaces this page, so
             // back navigation never returns here.
@@ -49,7 +49,7 @@ namespace PodoChallenge
             await Navigation.PopAsync().ConfigureAwait(false);
         }
 
-        private void Handle_Clicked_1(object sender, System.EventArgs e)
+        private void InstallGoogleFit_Clicked(object sender, System.EventArgs e)
         {
             // The user leaves to install the tracker; OnAppearing rechecks on return.
             androidServices.LaunchGoogleFit();

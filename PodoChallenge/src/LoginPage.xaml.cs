@@ -46,7 +46,7 @@ namespace PodoChallenge
                 NextButton.Opacity = 1;
               
                 // Android only: other platforms never set this authenticator, so Connect_Click
-                // must branch on platform before casting it. Both scopes go in one space-separated
+                // must branch on platform before using it. Both scopes go in one space-separated
                 // string, requesting email and fitness-activity read access together.
                 AuthenticationState.Authenticator = new OAuth2Authenticator(
               "YOUR_CLIENT_ID.apps.googleusercontent.com",
@@ -56,7 +56,7 @@ namespace PodoChallenge
               new Uri(AccessTokenUrl),
               null,
               true);
-              ((OAuth2Authenticator)AuthenticationState.Authenticator).Completed += Authenticator_Completed;
+              AuthenticationState.Authenticator.Completed += Authenticator_Completed;
             }
 
             NavigationPage.SetHasNavigationBar(this, false);
@@ -80,7 +80,7 @@ namespace PodoChallenge
 				var presenter = new OAuthLoginPresenter();
 				// The presenter's result arrives later through Authenticator_Completed, so this
 				// handler returns without touching the button.
-				presenter.Login((OAuth2Authenticator)AuthenticationState.Authenticator);
+				presenter.Login(AuthenticationState.Authenticator);
 				return;
 			}
 
@@ -148,7 +148,7 @@ namespace PodoChallenge
 
         #region passwordGoogle
 
-		async void Handle_Clicked(object sender, EventArgs e)
+		async void CreateAccount_Clicked(object sender, EventArgs e)
 		{
             // Same replace-then-pop pattern: account creation takes this page's place in the
             // stack.
@@ -170,7 +170,6 @@ namespace PodoChallenge
             }
 
             NextButton.IsEnabled = false;
-			var model = new AndroidSettingsViewModel();
 
 			// Passing e.Account signs the request with the access token just obtained.
 			var request = new OAuth2Request("GET", new Uri("https://www.googleapis.com/oauth2/v2/userinfo"), null, e.Account);

@@ -108,7 +108,7 @@ namespace PodoChallenge
             }
         }
 
-        async void Handle_Clicked(object sender, EventArgs e)
+        async void Next_Clicked(object sender, EventArgs e)
         {
             NextButton.IsEnabled = false;
             if (Device.RuntimePlatform == Device.Android)
@@ -155,7 +155,7 @@ namespace PodoChallenge
         }
 
 
-        async void Handle_Clicked_1(object sender, EventArgs e)
+        async void Login_Clicked(object sender, EventArgs e)
         {
             Navigation.InsertPageBefore(new LoginPage(initViewModel), this);
             await Navigation.PopAsync().ConfigureAwait(false);
@@ -180,7 +180,6 @@ namespace PodoChallenge
                 NextButton.IsEnabled = true;
                 return;
             }
-            var vm = new AndroidSettingsViewModel();
             var request = new OAuth2Request("GET", new Uri("https://www.googleapis.com/oauth2/v2/userinfo"), null, e.Account);
             var response = await request.GetResponseAsync();
             if (response != null)

@@ -51,8 +51,8 @@ namespace PodoChallenge
                 }
                 SiteListView.ItemsSource = itemList;
                 // Detached first, so a return to this page that loads again leaves one handler.
-                SiteListView.ItemTapped -= TeamListView_ItemTapped;
-                SiteListView.ItemTapped += TeamListView_ItemTapped;
+                SiteListView.ItemTapped -= SiteListView_ItemTapped;
+                SiteListView.ItemTapped += SiteListView_ItemTapped;
                 LoaderIndicator.IsVisible = false;
             }
             catch (Exception)
@@ -64,7 +64,7 @@ namespace PodoChallenge
             }
         }
 
-        async void TeamListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        async void SiteListView_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             BlackGrid.IsVisible = true;
             // The site's id doubles as the team id, so TeamID always equals SiteID.

@@ -15,13 +15,13 @@ namespace PodoChallenge
         /// controls whenever a refresh message arrives.
         /// </summary>
         private TeamDetailViewModel teamDetailViewModel;
-        public TeamDetailPage(string TeamId)
+        public TeamDetailPage(string teamId)
         {
             InitializeComponent();
             teamDetailViewModel = new TeamDetailViewModel
             {
                 IsFrench = Settings.Language == "fr-FR",
-                TeamID = TeamId,
+                TeamID = teamId,
             };
             // Registered for the lifetime of this page. Every open detail page reacts to any
             // RefreshDetailPageMessage, whichever team triggered it.
