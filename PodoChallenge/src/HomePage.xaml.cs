@@ -309,7 +309,7 @@ namespace PodoChallenge
                     Helpers.Settings.EventEndDate = DateTime.SpecifyKind(homeViewModel.CurrentEvent.dateEnd.Date, DateTimeKind.Utc);
 
                 }
-                catch (Exception excep)
+                catch (Exception)
                 {
                     System.Console.Write("The app is offline");
                 }
@@ -320,7 +320,7 @@ namespace PodoChallenge
                     Device.BeginInvokeOnMainThread(GetUserData);
                     Device.BeginInvokeOnMainThread(GetTeamData);
                 }
-                catch (Exception excep)
+                catch (Exception)
                 {
                 }
             }
@@ -491,10 +491,10 @@ namespace PodoChallenge
             catch (Exception)
             {
                 // Any failure offers a retry.
-                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                var retry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
                 // Retry queues another full attempt, including the 800 ms delay. Offline
                 // zeroes the team average and charts the week data already held.
-                if (result1)
+                if (retry)
                 {
                     Device.BeginInvokeOnMainThread(GetTeamData);
                 }
@@ -552,8 +552,8 @@ namespace PodoChallenge
             }
             catch (Exception)
             {
-                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
-                if (result1)
+                var retry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                if (retry)
                 {
                     Device.BeginInvokeOnMainThread(GetUserData);
                 }
@@ -644,8 +644,8 @@ namespace PodoChallenge
             }
             catch (Exception)
             {
-                var result1 = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
-                if (result1)
+                var retry = await DisplayAlert(PodoChallenge.Resources.AppResource.Error, PodoChallenge.Resources.AppResource.NeedInternet, PodoChallenge.Resources.AppResource.Retry, PodoChallenge.Resources.AppResource.OffLine);
+                if (retry)
                 {
                     // Retry sends again. Offline leaves SyncDate unchanged.
                     Device.BeginInvokeOnMainThread(SendUserStep);

@@ -55,7 +55,7 @@ namespace PodoChallenge
 
             }
 
-            if(Device.RuntimePlatform == "Android")
+            if(Device.RuntimePlatform == Device.Android)
             {
                 // Putting the next page under this one and then popping leaves the next page as
                 // the stack root in place of this one, so Back cannot return to the language

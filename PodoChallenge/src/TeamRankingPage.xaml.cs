@@ -35,10 +35,9 @@ namespace PodoChallenge
             // The source is set again in Refresh, so a list the view model replaces after loading
             // still shows.
             TeamRankingListView.ItemsSource = rankingViewModel.ListAvgRanking;
-            Title = PodoChallenge.Resources.AppResource.AverageRanking;
             // Clearing the selection right away lets the same team be tapped again and keeps rows
             // from staying highlighted.
-            TeamRankingListView.ItemSelected += (sender, e) => TeamRankingListView.SelectedItem = null; ;
+            TeamRankingListView.ItemSelected += (sender, e) => TeamRankingListView.SelectedItem = null;
             TeamRankingListView.ItemTapped += TeamRankingListView_ItemTapped;
            
         }
